@@ -255,7 +255,7 @@ namespace MonoCalendar
 			base.SuspendLayout();
 			
 			controlSplitter1 = new ControlSplitter();
-			controlSplitter1.Orientation = Orientation.Horizontal;
+			controlSplitter1.Orientation = (int)Orientation.Horizontal;
 			controlSplitter1.Controls.Add(this.panelListView);
 			controlSplitter1.Controls.Add(this.panelMonthCalendar);
 			controlSplitter1.MinPos = 100;
@@ -569,7 +569,7 @@ namespace MonoCalendar
    			this.monthCalendar2.OldHeight = 173;
    			this.monthCalendar2.Size = new System.Drawing.Size(137, 156);
    			this.monthCalendar2.Sizing = false;
-   			this.monthCalendar2.Style = MonoCalendar.MonthCalendar.MonthCalendarStyle.Semanas;
+   			this.monthCalendar2.Style = MonoCalendar.MonthCalendar.MonthCalendarStyle.Week;
    			this.monthCalendar2.TabIndex = 12;
    			this.monthCalendar2.Text = "monthCalendar2";
    			this.monthCalendar2.VisibleHeight = 173;
@@ -841,6 +841,7 @@ namespace MonoCalendar
    			// 
    			this.menuItemNewEvent.Index = 0;
    			this.menuItemNewEvent.Text = "Nuevo evento";
+   			this.menuItemNewEvent.Click += new System.EventHandler(this.MenuItemNewEventClick);
    			// 
    			// MonoCalendarApp
    			// 
@@ -913,15 +914,15 @@ namespace MonoCalendar
 					{
 						case CalendarStyle.Weeks:
 							monthCalendar2.Style = 
-								MonthCalendarStyle.Semanas;
+								MonthCalendarStyle.Week;
 							break;
 						case CalendarStyle.Months:
 							monthCalendar2.Style = 
-								MonthCalendarStyle.Meses;
+								MonthCalendarStyle.Month;
 							break;
 						default:
 							monthCalendar2.Style = 
-								MonthCalendarStyle.Dias;
+								MonthCalendarStyle.Day;
 							break;
 					}
 					break;
@@ -958,9 +959,8 @@ namespace MonoCalendar
 			
 			this.controlSplitter2.Pos = 200;
 
-			// Buttons[9] is the zoom-out button in the toolbar order, not the Info toggle at index
-			// 12.
-			this.toolBar1.Buttons[9].Pushed = 
+			// Buttons[12] is the Info toggle.
+			this.toolBar1.Buttons[12].Pushed = 
 				!this.controlSplitter2.ControlHidden;
 		}
 
@@ -1021,6 +1021,11 @@ namespace MonoCalendar
 
 			ResizeMonthCalendar();
 			ResizeInfo();
+		}
+
+		private void MenuItemNewEventClick(object sender, System.EventArgs e)
+		{
+			wc.NewEvent();
 		}
 
 		private void MenuItemNewCalendarClick(object sender, System.EventArgs e)

@@ -139,6 +139,15 @@ namespace MonoCalendar.MonthCalendar
 			{
 				return date;
 			}
+			set
+			{
+				date = value.Date;
+				// Brings the date's month into view when it is not among the months shown.
+				if(date < firstDate || date >= firstDate.AddMonths(monthsViewed)) {
+					firstDate = new DateTime(date.Year, date.Month, 1);
+				}
+				UpdateCalendar();
+			}
 		}
 
 		public int OldHeight
@@ -409,8 +418,8 @@ namespace MonoCalendar.MonthCalendar
 			}
 			
 			// Moves the end to one second before midnight after ld, so any time on the last day
-			// still falls in the range. date keeps its time of day, so fd and the range carry it
-			// too.
+			// still falls in the range. Date stores midnight, so the range starts at the first day's
+			// start.
 			a = ld.AddDays(1);
 			ld = a;
 			a = ld.AddSeconds(-1);

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using NUnit.Framework;
+
+namespace MonoCalendar.Tests
+{
+	[TestFixture]
+	public class SettingsTest : AppTest
+	{
+		[Test]
+		public void SettingsWrittenByOneAreReadBackWithTheirTypesByAnother()
+		{
+			Directory.CreateDirectory(configFolder);
+			string path = Path.Combine(configFolder, "settings.xml");
+			MiniGConf first = new MiniGConf(path);
+			first.Set("Width", 680);
+			first.Set("FirstDayOfWeek", (uint)1);
+			first.Set("Maximized", true);
+			first.Set("Language", "es-ES");
+			Assert.AreEqual(7, first.Get("DaysByWeek", 7));
+
+			MiniGConf second = new MiniGConf(path);
+			Assert.AreEqual(680, (int)second.Get("Width", 0));
+			Assert.AreEqual(1u, (uint)second.Get("FirstDayOfWeek", 0u));
+			Assert.IsTrue((bool)second.Get("Maximized", false));
+			Assert.AreEqual("es-ES", (string)second.Get("Language", ""));
+			Assert.AreEqual(5, second.Get("DaysByWeek", 5), "Get stores nothing");
+		}
+
+		[Test]
+		public void ChoosingSpanishRetitlesMenusListAndHeadersAndEnglishBringsThemBack()
+		{
+			Start();
+			MonoCalendarApp.Config.Set("Language", "es");
+			Assert.AreEqual("&Archivo", ((MenuItem)Field("menuItemFile")).Text);
+			Assert.AreEqual("Semana", ((ToolBarButton)Field("toolBarButtonWeek")).Text);
+			Assert.AreEqual("Calendarios", List.Title);
+			Assert.AreEqual("lunes", new DateTime(2026, 12, 14).ToString("dddd"));
+
+			MonoCalendarApp.Config.Set("Language", "en");
+			Assert.AreEqual("&File", ((MenuItem)Field("menuItemFile")).Text);
+			Assert.AreEqual("Calendars", List.Title);
+		}
+
+		[Test]
+		public void ARegionalCultureFallsBackToItsLanguageAndAnUnknownOneToEnglish()
+		{
+			new i18n.tr();
+			i18n.tr.Me.LoadLanguage("es-MX");
+			Assert.AreEqual("Sin título", i18n.tr.GetString("Without title"));
+			Assert.AreEqual("%d/M", i18n.tr.GetString("M/%d"));
+			i18n.tr.Me.LoadLanguage("de-DE");
+			Assert.AreEqual("Without title", i18n.tr.GetString("Without title"));
+		}
+
+		[Test]
+		public void SpanishAtTheFirstStartNamesTheDefaultCalendarsInSpanish()
+		{
+			System.Threading.Thread.CurrentThread.CurrentUICulture =
+				new System.Globalization.CultureInfo("es-ES");
+			Start();
+			Assert.AreEqual("Trabajo", ItemText(1));
+			Assert.AreEqual("&Ver", ((MenuItem)Field("menuItemView")).Text);
+		}
+	}
+}
