@@ -56,7 +56,7 @@ namespace CalWidget
 		CalEvent selectedEvent;
 		CalEvent editedEvent;
 		VScrollBar scrollBar;
-		TextBox editBox;
+		MonoCalendar.EditBox editBox;
 
 		public event EventHandler DateChanged;
 		public new event EventHandler StyleChanged;
@@ -85,10 +85,8 @@ namespace CalWidget
 			scrollBar.ValueChanged += new EventHandler(ScrollBarValueChanged);
 			this.Controls.Add(scrollBar);
 
-			editBox = new TextBox();
-			editBox.Visible = false;
-			editBox.KeyDown += new KeyEventHandler(EditBoxKeyDown);
-			editBox.Leave += new EventHandler(EditBoxLeave);
+			editBox = new MonoCalendar.EditBox();
+			editBox.EditEnded += new MonoCalendar.EditBox.EndHandler(EditBoxEditEnded);
 			this.Controls.Add(editBox);
 
 			this.Resize += new EventHandler(CalendarResize);
@@ -361,11 +359,7 @@ namespace CalWidget
 				g.FillRectangle(sb1, hoursWidth, y, width - hoursWidth, hourHeight);
 				g.DrawLine(pen1, 0, y, width, y);
 				sb1.Color = Color.Black;
-				string hour;
-				if(timeFormat == 1)
-					hour = String.Format("{0}:00", h);
-				else
-					hour = String.Format("{0} {1}", (h % 12 == 0) ? 12 : h % 12, (h < 12) ? "AM" : "PM");
+				string hour = DateTime.Today.AddHours(h).ToString((timeFormat == 1) ? "H:00" : "h tt");
 				g.DrawString(hour, f, sb1, 2, y + 1);
 			}
 
@@ -500,7 +494,11 @@ namespace CalWidget
 			g.FillRectangle(sb1, rect);
 			g.DrawRectangle(pen1, rect);
 			sb1.Color = Color.Black;
-			g.DrawString(ev.Summary, f, sb1, new RectangleF(rect.X + 2, rect.Y + 1, rect.Width - 4, rect.Height - 1));
+			// A box of one line cuts its title instead of wrapping it out of sight.
+			StringFormat stringf = new StringFormat();
+			if(rect.Height < 28)
+				stringf.FormatFlags = StringFormatFlags.NoWrap;
+			g.DrawString(ev.Summary, f, sb1, new RectangleF(rect.X + 2, rect.Y + 1, rect.Width - 4, rect.Height - 1), stringf);
 			sb1.Dispose();
 			pen1.Dispose();
 			eventBoxes.Add(new Box(rect, ev.Start.Date, ev, cal));
@@ -603,40 +601,20 @@ namespace CalWidget
 			foreach(Box box in eventBoxes) {
 				if(box.Event == ev) {
 					editedEvent = ev;
-					editBox.SetBounds(box.Rect.X, box.Rect.Y, box.Rect.Width, Math.Max(box.Rect.Height, 20));
-					editBox.Text = ev.Summary;
-					editBox.Visible = true;
-					editBox.Focus();
-					editBox.SelectAll();
+					editBox.Edit(new Rectangle(box.Rect.X, box.Rect.Y, box.Rect.Width,
+						Math.Max(box.Rect.Height, 20)), ev.Summary);
 					return;
 				}
 			}
 		}
 
-		private void EndEdit(bool keep)
+		private void EditBoxEditEnded(bool keep)
 		{
-			if(editedEvent == null)
-				return;
-			CalEvent ev = editedEvent;
-			editedEvent = null;
-			editBox.Visible = false;
 			if(keep)
-				ev.Summary = editBox.Text;
+				editedEvent.Summary = editBox.Text;
+			editedEvent = null;
 			UpdateCalendar();
 			this.Focus();
-		}
-
-		private void EditBoxKeyDown(object sender, KeyEventArgs e)
-		{
-			if(e.KeyCode == Keys.Enter)
-				EndEdit(true);
-			else if(e.KeyCode == Keys.Escape)
-				EndEdit(false);
-		}
-
-		private void EditBoxLeave(object sender, EventArgs e)
-		{
-			EndEdit(true);
 		}
 
 		private void ScrollBarValueChanged(object sender, EventArgs e)

@@ -89,8 +89,7 @@ namespace MonoCalendar.ListView
 		ItemList items;
 		ListViewItem selected;
 		string title = "";
-		TextBox editBox;
-		bool editing;
+		EditBox editBox;
 
 		public event ItemHandler OnCheckedChanged;
 		public event ItemHandler OnAfterLabelEdit;
@@ -105,10 +104,8 @@ namespace MonoCalendar.ListView
 
 			items = new ItemList(this);
 
-			editBox = new TextBox();
-			editBox.Visible = false;
-			editBox.KeyDown += new KeyEventHandler(EditBoxKeyDown);
-			editBox.Leave += new EventHandler(EditBoxLeave);
+			editBox = new EditBox();
+			editBox.EditEnded += new EditBox.EndHandler(EditBoxEditEnded);
 			this.Controls.Add(editBox);
 
 			this.Resize += new EventHandler(ListViewResize);
@@ -170,39 +167,18 @@ namespace MonoCalendar.ListView
 			int i = items.IndexOf(selected);
 			if(i < 0)
 				return;
-			editBox.SetBounds(34, titleHeight + i * rowHeight, ClientRectangle.Width - 34, rowHeight);
-			editBox.Text = selected.Text;
-			editBox.Visible = true;
-			editing = true;
-			editBox.Focus();
-			editBox.SelectAll();
+			editBox.Edit(new Rectangle(34, titleHeight + i * rowHeight, ClientRectangle.Width - 34, rowHeight),
+				selected.Text);
 		}
 
-		private void EndEdit(bool keep)
+		private void EditBoxEditEnded(bool keep)
 		{
-			if(!editing)
-				return;
-			editing = false;
-			editBox.Visible = false;
 			if(keep && selected != null) {
 				selected.Text = editBox.Text;
 				if(OnAfterLabelEdit != null)
 					OnAfterLabelEdit(selected);
 			}
 			this.Focus();
-		}
-
-		private void EditBoxKeyDown(object sender, KeyEventArgs e)
-		{
-			if(e.KeyCode == Keys.Enter)
-				EndEdit(true);
-			else if(e.KeyCode == Keys.Escape)
-				EndEdit(false);
-		}
-
-		private void EditBoxLeave(object sender, EventArgs e)
-		{
-			EndEdit(true);
 		}
 
 		private void ListViewMouseDown(object sender, MouseEventArgs e)
