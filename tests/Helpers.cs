@@ -37,12 +37,13 @@ namespace MonoCalendar.Tests
 	public class AppTest
 	{
 		protected string configFolder;
+		private string home;
 		protected MonoCalendarApp app;
 
 		[SetUp]
 		public void NewConfigFolder()
 		{
-			string home = Path.Combine(Path.GetTempPath(), "mc-test-" + Guid.NewGuid().ToString("N"));
+			home = Path.Combine(Path.GetTempPath(), "mc-test-" + Guid.NewGuid().ToString("N"));
 			Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
 			configFolder = Path.Combine(Path.Combine(home, ".config"), "MonoCalendar");
 			Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
@@ -58,6 +59,10 @@ namespace MonoCalendar.Tests
 				app.Dispose();
 			}
 			app = null;
+			if (Directory.Exists(home))
+			{
+				Directory.Delete(home, true);
+			}
 		}
 
 		protected MonoCalendarApp Start()
