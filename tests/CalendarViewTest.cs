@@ -51,9 +51,8 @@ namespace MonoCalendar.Tests
 			View.StartHour = 0;
 			View.HoursViewed = 24;
 			int hourHeight = (View.Height - 20) / 24;
-			Point(View, 100, 20 + hourHeight * 9 + hourHeight / 2);
-			typeof(Control).GetMethod("OnDoubleClick", System.Reflection.BindingFlags.NonPublic |
-				System.Reflection.BindingFlags.Instance).Invoke(View, new object[] {EventArgs.Empty});
+			MouseDown(View, 100, 20 + hourHeight * 9 + hourHeight / 2);
+			Raise(View, "OnDoubleClick", EventArgs.Empty);
 			TextBox editBox = (TextBox)View.Controls[1];
 			editBox.Text = "Dentist";
 			KeyDown(editBox, Keys.Enter);
@@ -99,11 +98,6 @@ namespace MonoCalendar.Tests
 			Assert.AreSame(List.Items[1], List.Selected);
 			Assert.IsTrue(work.Selected);
 			Assert.IsFalse(((CalData)View.CalendarData[0]).Selected);
-		}
-
-		private static void Point(Control c, int x, int y)
-		{
-			MouseDown(c, x, y);
 		}
 	}
 }

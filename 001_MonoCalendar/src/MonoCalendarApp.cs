@@ -527,7 +527,7 @@ namespace MonoCalendar
    			// toolBarButtonDay
    			// 
    			this.toolBarButtonDay.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
-   			this.toolBarButtonDay.Text = "Día";
+   			this.toolBarButtonDay.Text = "DÃ­a";
    			// 
    			// menuItemViewWeeks
    			// 
@@ -1108,8 +1108,8 @@ namespace MonoCalendar
 					menuItemViewNext.PerformClick();
 					break;
 				// Button 9 is the zoom-out button and adds an hour to the visible range, while
-				// button 10 (zoom in) removes one. HoursViewed is unsigned, so a value of 0 would
-				// wrap around on the decrement.
+				// button 10 (zoom in) removes one. The view keeps HoursViewed within 1 to 24, so
+				// the decrement at 1 stays at 1.
 				case 9:
 					wc.HoursViewed += 1;
 					Config.Set("HoursViewed", wc.HoursViewed);

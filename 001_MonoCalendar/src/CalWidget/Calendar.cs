@@ -19,11 +19,8 @@ namespace CalWidget
 	/// and its calendar, a double-click on a free hour adds an event, on an event edits its title,
 	/// and Delete removes the selected event.
 	/// </summary>
-	public class Calendar : Control
+	public class Calendar : MonoCalendar.OffScreenControl
 	{
-		// off-screen bitmap related things
-		private Bitmap _offBmp;
-
 		const int headerHeight = 20;
 		const int hoursWidth = 50;
 
@@ -64,11 +61,6 @@ namespace CalWidget
 
 		public Calendar()
 		{
-			this.SetStyle (ControlStyles.AllPaintingInWmPaint, true);
-			this.SetStyle (ControlStyles.UserPaint,            true);
-			this.SetStyle (ControlStyles.DoubleBuffer,         true);
-			this.SetStyle (ControlStyles.Selectable,           true);
-
 			texts["NewEvent"] = "New event";
 			texts["DateFormatShort"] = "M/%d";
 			texts["DateFormatNormal"] = "ddd %d";
@@ -89,11 +81,9 @@ namespace CalWidget
 			editBox.EditEnded += new MonoCalendar.EditBox.EndHandler(EditBoxEditEnded);
 			this.Controls.Add(editBox);
 
-			this.Resize += new EventHandler(CalendarResize);
 			this.MouseDown += new MouseEventHandler(CalendarMouseDown);
 			this.DoubleClick += new EventHandler(CalendarDoubleClick);
 			this.KeyDown += new KeyEventHandler(CalendarKeyDown);
-			this.Paint += new PaintEventHandler(CalendarPaint);
 		}
 
 		#region Properties
@@ -209,7 +199,7 @@ namespace CalWidget
 		{
 			set
 			{
-				alpha = Math.Max(0, Math.Min(255, value));
+				alpha = value;
 				UpdateCalendar();
 			}
 			get
@@ -285,18 +275,11 @@ namespace CalWidget
 		// call when the calendar must be updated
 		public void UpdateCalendar()
 		{
-			if(ClientRectangle.Width < 1 || ClientRectangle.Height < 1)
-				return;
-			if(_offBmp == null ||
-				_offBmp.Height != ClientRectangle.Height ||
-				_offBmp.Width != ClientRectangle.Width)
-			{
-				if(_offBmp != null)
-					_offBmp.Dispose();
-				_offBmp = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
-			}
-			Graphics g = Graphics.FromImage(_offBmp);
-			g.Clear(Color.White);
+			Repaint();
+		}
+
+		protected override void PaintWidget(Graphics g)
+		{
 			eventBoxes.Clear();
 			headerBoxes.Clear();
 			columnBoxes.Clear();
@@ -304,8 +287,6 @@ namespace CalWidget
 				PaintMonth(g);
 			else
 				PaintDays(g);
-			g.Dispose();
-			Invalidate();
 		}
 
 		/// <summary>
@@ -406,10 +387,10 @@ namespace CalWidget
 			Pen pen1 = new Pen(Color.FromArgb(255, 210, 210, 210));
 
 			g.FillRectangle(sb1, 0, 0, width, headerHeight);
+			StringFormat stringf = new StringFormat();
+			stringf.Alignment = StringAlignment.Center;
+			sb1.Color = Color.Black;
 			for(int i = 0; i < 7; i++) {
-				StringFormat stringf = new StringFormat();
-				stringf.Alignment = StringAlignment.Center;
-				sb1.Color = Color.Black;
 				g.DrawString(first.AddDays(i).ToString("dddd"), f, sb1,
 					new RectangleF(i * colWidth, 3, colWidth, headerHeight - 3), stringf);
 			}
@@ -537,9 +518,7 @@ namespace CalWidget
 
 			box = BoxAt(headerBoxes, mouseDownPoint);
 			if(box != null && style != CalendarStyle.Days) {
-				style = CalendarStyle.Days;
-				scrollBar.Visible = true;
-				UpdateCalendar();
+				Style = CalendarStyle.Days;
 				Date = box.Day;
 				if(StyleChanged != null)
 					StyleChanged(this, EventArgs.Empty);
@@ -620,17 +599,6 @@ namespace CalWidget
 		private void ScrollBarValueChanged(object sender, EventArgs e)
 		{
 			UpdateCalendar();
-		}
-
-		private void CalendarResize(object sender, EventArgs e)
-		{
-			UpdateCalendar();
-		}
-
-		private void CalendarPaint(object sender, PaintEventArgs e)
-		{
-			if(_offBmp != null)
-				e.Graphics.DrawImage(_offBmp, 0, 0);
 		}
 
 		protected virtual void OnDateChanged()

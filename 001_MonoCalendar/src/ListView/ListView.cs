@@ -27,7 +27,7 @@ namespace MonoCalendar.ListView
 			{
 				isChecked = value;
 				if(owner != null)
-					owner.UpdateList();
+					owner.Repaint();
 			}
 			get
 			{
@@ -41,7 +41,7 @@ namespace MonoCalendar.ListView
 			{
 				text = value;
 				if(owner != null)
-					owner.UpdateList();
+					owner.Repaint();
 			}
 			get
 			{
@@ -78,11 +78,8 @@ namespace MonoCalendar.ListView
 	/// List of check box rows under a title; a click selects a row or flips its check box, a
 	/// double-click edits its text in place.
 	/// </summary>
-	public class ListView : Control
+	public class ListView : OffScreenControl
 	{
-		// off-screen bitmap related things
-		private Bitmap _offBmp;
-
 		const int titleHeight = 20;
 		const int rowHeight = 18;
 
@@ -97,21 +94,14 @@ namespace MonoCalendar.ListView
 
 		public ListView()
 		{
-			this.SetStyle (ControlStyles.AllPaintingInWmPaint, true);
-			this.SetStyle (ControlStyles.UserPaint,            true);
-			this.SetStyle (ControlStyles.DoubleBuffer,         true);
-			this.SetStyle (ControlStyles.Selectable,           true);
-
 			items = new ItemList(this);
 
 			editBox = new EditBox();
 			editBox.EditEnded += new EditBox.EndHandler(EditBoxEditEnded);
 			this.Controls.Add(editBox);
 
-			this.Resize += new EventHandler(ListViewResize);
 			this.MouseDown += new MouseEventHandler(ListViewMouseDown);
 			this.DoubleClick += new EventHandler(ListViewDoubleClick);
-			this.Paint += new PaintEventHandler(ListViewPaint);
 		}
 
 		/// <summary>
@@ -130,7 +120,7 @@ namespace MonoCalendar.ListView
 			set
 			{
 				title = value;
-				UpdateList();
+				Repaint();
 			}
 			get
 			{
@@ -148,7 +138,7 @@ namespace MonoCalendar.ListView
 				if(selected == value)
 					return;
 				selected = value;
-				UpdateList();
+				Repaint();
 				if(OnSelectedChanged != null)
 					OnSelectedChanged(this, EventArgs.Empty);
 			}
@@ -203,38 +193,7 @@ namespace MonoCalendar.ListView
 			EditLabel();
 		}
 
-		private void ListViewResize(object sender, EventArgs e)
-		{
-			UpdateList();
-		}
-
-		private void ListViewPaint(object sender, PaintEventArgs e)
-		{
-			if(_offBmp != null)
-				e.Graphics.DrawImage(_offBmp, 0, 0);
-		}
-
-		// draws everything into the off-screen bitmap and asks for a paint
-		internal void UpdateList()
-		{
-			if(ClientRectangle.Width < 1 || ClientRectangle.Height < 1)
-				return;
-			if(_offBmp == null ||
-				_offBmp.Height != ClientRectangle.Height ||
-				_offBmp.Width != ClientRectangle.Width)
-			{
-				if(_offBmp != null)
-					_offBmp.Dispose();
-				_offBmp = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
-			}
-			Graphics g = Graphics.FromImage(_offBmp);
-			g.Clear(Color.White);
-			PaintWidget(g);
-			g.Dispose();
-			Invalidate();
-		}
-
-		private void PaintWidget(Graphics g)
+		protected override void PaintWidget(Graphics g)
 		{
 			Font f = new Font("Tahoma", 8, FontStyle.Bold);
 			SolidBrush sb1 = new SolidBrush(Color.FromArgb(255, 230, 230, 230));
@@ -280,14 +239,14 @@ namespace MonoCalendar.ListView
 			{
 				((ListViewItem)value).owner = owner;
 				int i = base.Add(value);
-				owner.UpdateList();
+				owner.Repaint();
 				return i;
 			}
 
 			public override void Remove(object value)
 			{
 				base.Remove(value);
-				owner.UpdateList();
+				owner.Repaint();
 			}
 		}
 	}
