@@ -32,6 +32,9 @@ namespace MonoCalendar.Tests
 				"BEGIN:VEVENT\r\nUID:2\r\nDTSTART;TZID=\"Europe/Madrid\":20260311T140000\r\n" +
 				"SUMMARY:Floating\r\nEND:VEVENT\r\n" +
 				"BEGIN:VEVENT\r\nUID:3\r\nDTSTART;VALUE=DATE:20260312\r\nSUMMARY:All day\r\n" +
+				"END:VEVENT\r\nBEGIN:VEVENT\r\nUID:4\r\nDTSTART:20260313T100000\r\nSUMMARY:Meeting\r\n" +
+				"BEGIN:VALARM\r\nSUMMARY:Alarm mail\r\nUID:alarm-1\r\nEND:VALARM\r\nEND:VEVENT\r\n" +
+				"BEGIN:VEVENT\r\nUID:5\r\nDTSTART:20260314T100000\r\nDURATION:P1DT1H30M\r\n" +
 				"END:VEVENT\r\nEND:VCALENDAR\r\n");
 			File.WriteAllText(Path.Combine(configFolder, "Trips.ics"),
 				"BEGIN:VCALENDAR\nBEGIN:VEVENT\nDTSTART:20260401T080000\nDTEND:20260401T093000\n" +
@@ -47,7 +50,7 @@ namespace MonoCalendar.Tests
 				CalData home = FindCalendar("Home, garden");
 				CalData trips = FindCalendar("Trips");
 
-				Assert.AreEqual(3, home.Events.Count);
+				Assert.AreEqual(5, home.Events.Count);
 				CalEvent utc = (CalEvent)home.Events[0];
 				Assert.AreEqual("Long title that is folded; with a\nbreak", utc.Summary);
 				Assert.AreEqual(new DateTime(2026, 3, 10, 9, 0, 0, DateTimeKind.Utc).ToLocalTime(), utc.Start);
@@ -58,6 +61,9 @@ namespace MonoCalendar.Tests
 				CalEvent allDay = (CalEvent)home.Events[2];
 				Assert.AreEqual(new DateTime(2026, 3, 12), allDay.Start);
 				Assert.AreEqual(new DateTime(2026, 3, 13), allDay.End, "a date lasts the day");
+				CalEvent meeting = (CalEvent)home.Events[3];
+				Assert.AreEqual("4 Meeting", meeting.UID + " " + meeting.Summary, "an alarm keeps its own");
+				Assert.AreEqual(new DateTime(2026, 3, 15, 11, 30, 0), ((CalEvent)home.Events[4]).End);
 				Assert.AreEqual(new DateTime(2026, 4, 1, 9, 30, 0), ((CalEvent)trips.Events[0]).End);
 			}
 		}

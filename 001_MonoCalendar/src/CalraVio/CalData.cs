@@ -18,6 +18,8 @@ namespace CalraVio
 		bool selected;
 		bool visible = true;
 		ArrayList events = new ArrayList();
+		// The seconds in a week, day, hour, minute and second, the units of a DURATION.
+		static int[] unitSeconds = new int[] {604800, 86400, 3600, 60, 1};
 
 		public string CalendarName
 		{
@@ -80,7 +82,8 @@ namespace CalraVio
 
 		/// <summary>
 		/// Reads the calendar's name (X-WR-CALNAME, else the file's name) and its VEVENTs with
-		/// UID, DTSTART, DTEND and SUMMARY; anything else in the file is passed over.
+		/// UID, DTSTART, DTEND, DURATION and SUMMARY; anything else in the file, components
+		/// nested in an event (such as VALARM) among them, is passed over.
 		/// </summary>
 		public void LoadICS(string path)
 		{
@@ -93,6 +96,10 @@ namespace CalraVio
 			CalEvent ev = null;
 			bool endSet = false;
 			bool allDay = false;
+			TimeSpan duration = TimeSpan.Zero;
+			bool durationSet = false;
+			// How deep the line lies in components nested in the event.
+			int nested = 0;
 			foreach (string line in text.Split('\n'))
 			{
 				string name, param, value;
@@ -104,20 +111,31 @@ namespace CalraVio
 						calendarName = Unescape(value);
 						break;
 					case "BEGIN":
-						if (value.ToUpper() == "VEVENT")
+						if (ev != null)
+						{
+							nested++;
+						}
+						else if (value.ToUpper() == "VEVENT")
 						{
 							ev = new CalEvent(DateTime.Today, DateTime.Today, "");
 							endSet = false;
 							allDay = false;
+							durationSet = false;
 						}
 						break;
 					case "END":
-						if (value.ToUpper() == "VEVENT" && ev != null)
+						if (nested > 0)
 						{
-							// Without DTEND an event lasts an hour, or the day for a DATE start.
+							nested--;
+						}
+						else if (value.ToUpper() == "VEVENT" && ev != null)
+						{
+							// Without DTEND an event lasts its DURATION, else an hour, or the day
+							// for a DATE start.
 							if (!endSet)
 							{
-								ev.End = allDay ? ev.Start.AddDays(1) : ev.Start.AddHours(1);
+								ev.End = durationSet ? ev.Start + duration
+									: allDay ? ev.Start.AddDays(1) : ev.Start.AddHours(1);
 							}
 							events.Add(ev);
 							ev = null;
@@ -125,7 +143,7 @@ namespace CalraVio
 						break;
 				}
 
-				if (ev == null)
+				if (ev == null || nested > 0)
 				{
 					continue;
 				}
@@ -145,6 +163,10 @@ namespace CalraVio
 						bool endAllDay;
 						ev.End = ParseDate(param, value, out endAllDay);
 						endSet = true;
+						break;
+					case "DURATION":
+						duration = ParseDuration(value);
+						durationSet = true;
 						break;
 				}
 			}
@@ -222,6 +244,33 @@ namespace CalraVio
 					DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal).ToLocalTime();
 			}
 			return DateTime.ParseExact(value, "yyyyMMdd'T'HHmmss", CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// Reads a duration such as "PT1H30M", "P1DT2H" or "P2W" (weeks, days, hours, minutes,
+		/// seconds), negative when it starts with "-".
+		/// </summary>
+		private static TimeSpan ParseDuration(string value)
+		{
+			value = value.Trim().ToUpper();
+			TimeSpan span = TimeSpan.Zero;
+			int number = 0;
+			foreach (char c in value)
+			{
+				if (Char.IsDigit(c))
+				{
+					number = number * 10 + (c - '0');
+					continue;
+				}
+				// A unit letter ends a number; "P" and "T" only start a part.
+				int unit = "WDHMS".IndexOf(c);
+				if (unit >= 0)
+				{
+					span += TimeSpan.FromSeconds((double)number * unitSeconds[unit]);
+				}
+				number = 0;
+			}
+			return value.StartsWith("-") ? span.Negate() : span;
 		}
 
 		private static string FormatDate(DateTime date)
