@@ -71,15 +71,23 @@ namespace MonoCalendar.Tests
 		public void FileNewEventAddsAtTheStartHourAndDeleteRemovesIt()
 		{
 			Start();
+			MouseDown(List, 8, 20 + 5);
 			Click("menuItemNewEvent");
 			CalData personal = (CalData)View.CalendarData[0];
 			Assert.AreEqual(1, personal.Events.Count, "the first calendar while none is selected");
+			Assert.IsTrue(List.Selected == List.Items[0] && List.Selected.Checked && personal.Visible,
+				"a hidden calendar given an event is selected and shown");
 			CalEvent ev = (CalEvent)personal.Events[0];
 			Assert.AreEqual(DateTime.Today.AddHours(8), ev.Start);
-			Assert.AreEqual("New event", ev.Summary);
-			KeyDown((TextBox)View.Controls[1], Keys.Escape);
+			TextBox editBox = (TextBox)View.Controls[1];
+			Assert.IsTrue(editBox.Visible);
+			editBox.Text = "Dentist";
+			Click("menuItemNewEvent");
+			Assert.AreEqual("Dentist", ev.Summary, "a new edit ends the open one");
+			KeyDown(editBox, Keys.Escape);
+			Assert.AreEqual("New event", ((CalEvent)personal.Events[1]).Summary);
 			KeyDown(View, Keys.Delete);
-			Assert.AreEqual(0, personal.Events.Count);
+			Assert.AreEqual(1, personal.Events.Count);
 		}
 
 		[Test]

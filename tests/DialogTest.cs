@@ -45,18 +45,19 @@ namespace MonoCalendar.Tests
 		}
 
 		[Test]
-		public void TheLanguagePageStoresTheChosenLanguage()
+		public void TheLanguagePageRetitlesMenusListAndHeadersAndEnglishBringsThemBack()
 		{
 			Start();
-			Preferences preferences = new Preferences(1);
-			preferences.Show();
-			ComboBox languages = Combo(preferences, "comboBoxLanguage");
-			Assert.AreEqual(0, languages.SelectedIndex, "English is the current language");
-			languages.SelectedIndex = 1;
-			Press(preferences, "buttonOK");
-			preferences.Dispose();
+			ChooseLanguage(1);
 			Assert.AreEqual("es", MonoCalendarApp.Config.Get("Language", ""));
-			Assert.AreEqual("&Editar", ((MenuItem)Field("menuItemEdit")).Text);
+			Assert.AreEqual("&Archivo", ((MenuItem)Field("menuItemFile")).Text);
+			Assert.AreEqual("Semana", ((ToolBarButton)Field("toolBarButtonWeek")).Text);
+			Assert.AreEqual("Calendarios", List.Title);
+			Assert.AreEqual("lunes", new DateTime(2026, 12, 14).ToString("dddd"));
+
+			ChooseLanguage(0);
+			Assert.AreEqual("&File", ((MenuItem)Field("menuItemFile")).Text);
+			Assert.AreEqual("Calendars", List.Title);
 		}
 
 		[Test]
@@ -81,6 +82,15 @@ namespace MonoCalendar.Tests
 		private static ComboBox Combo(Form form, string name)
 		{
 			return (ComboBox)Find(form, name);
+		}
+
+		private static void ChooseLanguage(int index)
+		{
+			Preferences preferences = new Preferences(1);
+			preferences.Show();
+			Combo(preferences, "comboBoxLanguage").SelectedIndex = index;
+			Press(preferences, "buttonOK");
+			preferences.Dispose();
 		}
 
 		private static void Press(Form form, string name)

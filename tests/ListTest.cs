@@ -20,11 +20,12 @@ namespace MonoCalendar.Tests
 
 			TextBox editBox = (TextBox)List.Controls[0];
 			editBox.Text = "Holidays";
+			Click("menuItemNewCalendar");
+			Assert.AreEqual("Holidays", ItemText(2), "a new edit ends the open one");
+			Assert.AreEqual("Without title 2", ItemText(3));
 			KeyDown(editBox, Keys.Enter);
 			Click("menuItemNewCalendar");
-			Assert.AreEqual("Without title", ItemText(3));
-			Click("menuItemNewCalendar");
-			Assert.AreEqual("Without title 2", ItemText(4));
+			Assert.AreEqual("Without title", ItemText(4));
 
 			Restart();
 			string names = "";

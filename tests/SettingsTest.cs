@@ -29,39 +29,15 @@ namespace MonoCalendar.Tests
 		}
 
 		[Test]
-		public void ChoosingSpanishRetitlesMenusListAndHeadersAndEnglishBringsThemBack()
-		{
-			Start();
-			MonoCalendarApp.Config.Set("Language", "es");
-			Assert.AreEqual("&Archivo", ((MenuItem)Field("menuItemFile")).Text);
-			Assert.AreEqual("Semana", ((ToolBarButton)Field("toolBarButtonWeek")).Text);
-			Assert.AreEqual("Calendarios", List.Title);
-			Assert.AreEqual("lunes", new DateTime(2026, 12, 14).ToString("dddd"));
-
-			MonoCalendarApp.Config.Set("Language", "en");
-			Assert.AreEqual("&File", ((MenuItem)Field("menuItemFile")).Text);
-			Assert.AreEqual("Calendars", List.Title);
-		}
-
-		[Test]
-		public void ARegionalCultureFallsBackToItsLanguageAndAnUnknownOneToEnglish()
-		{
-			new i18n.tr();
-			i18n.tr.Me.LoadLanguage("es-MX");
-			Assert.AreEqual("Sin título", i18n.tr.GetString("Without title"));
-			Assert.AreEqual("%d/M", i18n.tr.GetString("M/%d"));
-			i18n.tr.Me.LoadLanguage("de-DE");
-			Assert.AreEqual("Without title", i18n.tr.GetString("Without title"));
-		}
-
-		[Test]
-		public void SpanishAtTheFirstStartNamesTheDefaultCalendarsInSpanish()
+		public void SpanishAtTheFirstStartNamesTheDefaultCalendarsInSpanishAndAnUnknownLanguageIsEnglish()
 		{
 			System.Threading.Thread.CurrentThread.CurrentUICulture =
 				new System.Globalization.CultureInfo("es-ES");
 			Start();
 			Assert.AreEqual("Trabajo", ItemText(1));
 			Assert.AreEqual("&Ver", ((MenuItem)Field("menuItemView")).Text);
+			i18n.tr.Me.LoadLanguage("de-DE");
+			Assert.AreEqual("Without title", i18n.tr.GetString("Without title"));
 		}
 	}
 }

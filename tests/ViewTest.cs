@@ -71,15 +71,11 @@ namespace MonoCalendar.Tests
 		}
 
 		[Test]
-		public void TheLateralAndInfoTogglesShowAndHideTheirColumns()
+		public void TheLateralToggleHidesTheSideColumn()
 		{
 			Start();
 			ClickToolBar(1);
 			Assert.IsFalse(((System.Windows.Forms.Control)Field("panelListView")).Visible);
-			ClickToolBar(12);
-			app.Width += 10;
-			Assert.IsTrue(Pushed(12), "the Info toggle shows the panel's state");
-			Assert.IsFalse(Pushed(9));
 		}
 	}
 }

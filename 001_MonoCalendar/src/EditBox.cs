@@ -6,7 +6,8 @@ namespace MonoCalendar
 {
 	/// <summary>
 	/// A text box laid over an item to edit its text in place: Enter or leaving it keeps the text,
-	/// Escape cancels; either way it hides and raises EditEnded once.
+	/// Escape cancels; either way it hides and raises EditEnded once. An edit still open when
+	/// another starts ends first as Enter ends it.
 	/// </summary>
 	public class EditBox : TextBox
 	{
@@ -25,6 +26,7 @@ namespace MonoCalendar
 
 		public void Edit(Rectangle bounds, string text)
 		{
+			EndEdit(true);
 			this.Bounds = bounds;
 			this.Text = text;
 			this.Visible = true;

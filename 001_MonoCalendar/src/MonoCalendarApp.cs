@@ -527,7 +527,7 @@ namespace MonoCalendar
    			// toolBarButtonDay
    			// 
    			this.toolBarButtonDay.Style = System.Windows.Forms.ToolBarButtonStyle.ToggleButton;
-   			this.toolBarButtonDay.Text = "DÃ­a";
+   			this.toolBarButtonDay.Text = "Día";
    			// 
    			// menuItemViewWeeks
    			// 

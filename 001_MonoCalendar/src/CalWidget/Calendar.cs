@@ -552,19 +552,26 @@ namespace CalWidget
 		}
 
 		/// <summary>
-		/// Adds a one-hour event to the selected calendar (the first while none is), scrolls to
-		/// it and opens its title for editing.
+		/// Adds a one-hour event to the selected calendar, scrolls to it and opens its title for
+		/// editing. While none is selected, the first is selected and CalendarChanged raised, so
+		/// that it is shown as a selected calendar always is.
 		/// </summary>
 		private void AddEvent(DateTime start)
 		{
 			if(calendarData.Count == 0)
 				return;
-			CalData cal = (CalData)calendarData[0];
+			CalData cal = null;
 			foreach(CalData c in calendarData) {
 				if(c.Selected) {
 					cal = c;
 					break;
 				}
+			}
+			if(cal == null) {
+				cal = (CalData)calendarData[0];
+				cal.Selected = true;
+				if(CalendarChanged != null)
+					CalendarChanged(this, EventArgs.Empty);
 			}
 			CalEvent ev = new CalEvent(start, start.AddHours(1), (string)texts["NewEvent"]);
 			cal.Events.Add(ev);
@@ -579,9 +586,10 @@ namespace CalWidget
 		{
 			foreach(Box box in eventBoxes) {
 				if(box.Event == ev) {
-					editedEvent = ev;
+					// An edit still open ends first, its text going to its own event.
 					editBox.Edit(new Rectangle(box.Rect.X, box.Rect.Y, box.Rect.Width,
 						Math.Max(box.Rect.Height, 20)), ev.Summary);
+					editedEvent = ev;
 					return;
 				}
 			}

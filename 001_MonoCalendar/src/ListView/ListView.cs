@@ -85,6 +85,7 @@ namespace MonoCalendar.ListView
 
 		ItemList items;
 		ListViewItem selected;
+		ListViewItem editedItem;
 		string title = "";
 		EditBox editBox;
 
@@ -157,16 +158,18 @@ namespace MonoCalendar.ListView
 			int i = items.IndexOf(selected);
 			if(i < 0)
 				return;
+			// An edit still open ends first, its text going to its own item.
 			editBox.Edit(new Rectangle(34, titleHeight + i * rowHeight, ClientRectangle.Width - 34, rowHeight),
 				selected.Text);
+			editedItem = selected;
 		}
 
 		private void EditBoxEditEnded(bool keep)
 		{
-			if(keep && selected != null) {
-				selected.Text = editBox.Text;
+			if(keep && editedItem != null) {
+				editedItem.Text = editBox.Text;
 				if(OnAfterLabelEdit != null)
-					OnAfterLabelEdit(selected);
+					OnAfterLabelEdit(editedItem);
 			}
 			this.Focus();
 		}
