@@ -26,8 +26,11 @@ namespace MonoCalendar.Tests
 			KeyDown(editBox, Keys.Enter);
 			Click("menuItemNewCalendar");
 			Assert.AreEqual("Without title", ItemText(4));
+			editBox.Text = "Holidays";
+			KeyDown(editBox, Keys.Enter);
 
 			Restart();
+			Assert.AreEqual(5, List.Items.Count, "two calendars named alike are both kept");
 			string names = "";
 			foreach (Item item in List.Items)
 				names += item.Text + "|";

@@ -186,8 +186,9 @@ namespace MonoCalendar {
         }
 
         void ControlSplitterMouseDown (object sender, MouseEventArgs e) {
-            // A drag starts only after a mouse move has set the resize cursor over the control.
-            if (Cursor != Cursors.Default) {
+            // A drag starts only with the left button, after a mouse move has set the resize
+            // cursor over the control.
+            if (Cursor != Cursors.Default && e.Button == MouseButtons.Left) {
                 this.Capture = true;
                 move = true;
             }
@@ -196,11 +197,11 @@ namespace MonoCalendar {
         void ControlSplitterMouseUp (object sender, MouseEventArgs e) {
             if (e.Button == MouseButtons.Left) {
                 Cursor = Cursors.Default;
-                // Capture and move are only released if the mouse actually moved while pressed; a
-                // click without movement leaves move set.
+                // Capture and move are released at every release; FinishResize is raised only if
+                // the mouse actually moved while pressed.
+                move = false;
+                this.Capture = false;
                 if (sizing) {
-                    move = false;
-                    this.Capture = false;
                     if (FinishResize != null) {
                         FinishResize (this, EventArgs.Empty);
                     }

@@ -1299,8 +1299,8 @@ namespace MonoCalendar
 			configFolder = Path.Combine(configFolder, "MonoCalendar");
 			
 			// Every saved .ics file is deleted before the current calendars are written, so a
-			// renamed or removed calendar leaves no stale file behind. Two calendars whose names
-			// map to the same file name overwrite each other here.
+			// renamed or removed calendar leaves no stale file behind. A calendar whose name maps
+			// to a file already written here gets a numbered file name ("Work 2.ics").
 			string[] files = Directory.GetFiles(configFolder, "*.ics");
 			foreach(string f in files)
 			{
@@ -1309,8 +1309,12 @@ namespace MonoCalendar
 
 			foreach(CalData cal in wc.CalendarData)
 			{
-				cal.SaveICS(Path.Combine(configFolder, 
-					CalendarFileName(cal.CalendarName)));
+				string file = Path.Combine(configFolder, CalendarFileName(cal.CalendarName));
+				for(int n = 2; File.Exists(file); n++)
+				{
+					file = Path.Combine(configFolder, CalendarFileName(cal.CalendarName + " " + n));
+				}
+				cal.SaveICS(file);
 			}
 
 			notifyIcon1.Visible = false;

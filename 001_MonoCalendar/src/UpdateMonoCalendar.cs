@@ -96,7 +96,8 @@ namespace MonoCalendar {
 		}
 		
 		/// <summary>
-		/// Any failure in the request or the read is caught and reported as no new version.
+		/// Any failure in the request or the read is caught and reported as no new version, with
+		/// checkedVersion left null.
 		/// </summary>
 		bool TestNewVersion () {
             WebClient wc = new WebClient ();
@@ -108,17 +109,18 @@ namespace MonoCalendar {
                 string url = String.Format ("http://www.app-updates.example/version.php?version={0}&lang={1}", currentVersion, windowsCulture);
                 System.IO.Stream sr = wc.OpenRead (url);
                 System.IO.StreamReader sr2 = new System.IO.StreamReader (sr);
-                checkedVersion = sr2.ReadToEnd ();
+                checkedVersion = sr2.ReadToEnd ().Trim ();
                 sr.Close ();
                 sr2.Close ();
-                // Any reply that differs from the running version, including an empty one, counts
-                // as newer; the strings are not compared as version numbers.
-                if (checkedVersion != currentVersion) {
+                // Only a higher version number counts as newer; an empty or malformed reply fails
+                // like an unreachable server.
+                if (new Version (checkedVersion) > new Version (currentVersion)) {
                     return true;
                 }
             }
             catch { 
                 Console.WriteLine ("Url not found");
+                checkedVersion = null;
             }
             return false;
 		}
@@ -133,7 +135,7 @@ namespace MonoCalendar {
                 if (NewVersion != null) NewVersion (this, null);
             }
             else if (show) {
-                string msg = String.Format (MonoCalendar.i18n.tr.GetString ("This version of MonoCalendar ({0}) is the current"), currentVersion);
+                string msg = String.Format (MonoCalendar.i18n.tr.GetString (checkedVersion == null ? "Url not found" : "This version of MonoCalendar ({0}) is the current"), currentVersion);
                 string title = "MonoCalendar";
                 MessageBoxButtons buttons = MessageBoxButtons.OK;
                 MessageBox.Show (this, msg, title, buttons, MessageBoxIcon.Information);

@@ -418,13 +418,13 @@ namespace MonoCalendar.MonthCalendar
 			}
 			
 			// Moves the end to one second before midnight after ld, so any time on the last day
-			// still falls in the range. Date stores midnight, so the range starts at the first day's
-			// start.
-			a = ld.AddDays(1);
+			// still falls in the range. date carries the time of day when it is set from Now (at
+			// creation, by the Today button), so both ends are taken from their days' midnights.
+			a = ld.Date.AddDays(1);
 			ld = a;
 			a = ld.AddSeconds(-1);
 
-			firstDateStyle = fd;
+			firstDateStyle = fd.Date;
 			lastDateStyle = a;
 		}
 
@@ -538,6 +538,7 @@ namespace MonoCalendar.MonthCalendar
 			}
 			
 			f.Dispose();
+			stringf.Dispose();
 			return start_y - y + 26;
 		}
 		#endregion PaintMonth
