@@ -4,16 +4,16 @@ namespace MonoCalendar {
     using System.Windows.Forms;
 
     /// <summary>
-    /// Lays out Controls[0] and Controls[1] side by side (Orientation 1) or stacked (any other
-    /// value), with a gap of Separation pixels between them; layout is skipped until both children
-    /// exist.
+    /// Lays out Controls[0] and Controls[1] side by side (Orientation.Vertical) or stacked
+    /// (Orientation.Horizontal), with a gap of Separation pixels between them; layout is skipped
+    /// until both children exist.
     /// </summary>
     public class ControlSplitter : Control {
         int pos = 100;
         int maxPos = 200;
         int minPos;
 
-        int orientation = 1;
+        Orientation orientation = Orientation.Vertical;
         // 0 left, 1 right
         int controlBigger;
 
@@ -36,7 +36,7 @@ namespace MonoCalendar {
             MouseLeave += new EventHandler (ControlSplitterMouseLeave);
         }
 
-        public int Orientation {
+        public Orientation Orientation {
             set { orientation = value; }
             get { return orientation; }
         }
@@ -113,7 +113,7 @@ namespace MonoCalendar {
             int controlsize = pos;
             // 0 left, 1 right
             if (controlBigger == 0) {
-                if (orientation == 1) {
+                if (orientation == Orientation.Vertical) {
                     controlsize = ClientRectangle.Width - pos;
                 }
                 else {
@@ -124,7 +124,7 @@ namespace MonoCalendar {
             if (Controls.Count < 2) return;
             Controls[0].SuspendLayout ();
             Controls[1].SuspendLayout ();
-            if (orientation == 1) {
+            if (orientation == Orientation.Vertical) {
                 Controls[0].Top = 0;
                 Controls[0].Left = 0;
                 Controls[0].Height = ClientRectangle.Height;
@@ -157,7 +157,7 @@ namespace MonoCalendar {
             if (!resizable) return;
             if (e.Button == MouseButtons.Left) {
                 if (move) {
-                    if (orientation == 1) {
+                    if (orientation == Orientation.Vertical) {
                         // Converts the mouse position into the same measure Pos uses, counting
                         // from the far edge when ControlBigger is 0.
                         ChangePos (controlBigger != 0 ? e.X : ClientRectangle.Width - e.X);
@@ -173,7 +173,7 @@ namespace MonoCalendar {
                     sizing = true;
                 }
             }
-            if (orientation == 1) {
+            if (orientation == Orientation.Vertical) {
                 Cursor = Cursors.SizeWE;
             }
             else {

@@ -255,7 +255,7 @@ namespace MonoCalendar
 			base.SuspendLayout();
 			
 			controlSplitter1 = new ControlSplitter();
-			controlSplitter1.Orientation = (int)Orientation.Horizontal;
+			controlSplitter1.Orientation = Orientation.Horizontal;
 			controlSplitter1.Controls.Add(this.panelListView);
 			controlSplitter1.Controls.Add(this.panelMonthCalendar);
 			controlSplitter1.MinPos = 100;
