@@ -125,27 +125,25 @@ namespace MonoCalendar.MonthCalendar
 			// avoid this...
 			if(ClientRectangle.Width < 1 || ClientRectangle.Height < 1)
 				return;
-			IntPtr hdc = new IntPtr();
-			hdc = this.Handle;
-			Graphics g = Graphics.FromHwnd(hdc);
+			Graphics g = Graphics.FromHwnd(this.Handle);
 			g.DrawImage(_offBmp, 0, 0);
 			g.Dispose();
 		}
 		#endregion Paint handlers
 
 		#region Draw text
-		private void DrawFillVGradient(Graphics g_, Rectangle rect1, Color color1, Color color2)
+		private void DrawFillVGradient(Graphics g, Rectangle rect1, Color color1, Color color2)
 		{
-			for (int iwhile1 = 0; iwhile1 < rect1.Height; iwhile1++) {
+			for (int row = 0; row < rect1.Height; row++) {
 				// Each row blends from color1 at the top row to color2 at the bottom; a
 				// 1-pixel-high rect divides by zero here.
-				int colorR = color2.R + (rect1.Height - 1 - iwhile1) * (color1.R - color2.R)/ (rect1.Height - 1);
-				int colorG = color2.G + (rect1.Height - 1 - iwhile1) * (color1.G - color2.G)/ (rect1.Height - 1);
-				int colorB = color2.B + (rect1.Height - 1 - iwhile1) * (color1.B - color2.B)/ (rect1.Height - 1);
+				int colorR = color2.R + (rect1.Height - 1 - row) * (color1.R - color2.R)/ (rect1.Height - 1);
+				int colorG = color2.G + (rect1.Height - 1 - row) * (color1.G - color2.G)/ (rect1.Height - 1);
+				int colorB = color2.B + (rect1.Height - 1 - row) * (color1.B - color2.B)/ (rect1.Height - 1);
 
 				pen1.Color = Color.FromArgb(255, colorR, colorG, colorB);
-				g_.DrawLine(pen1, rect1.Left, rect1.Top + iwhile1,
-					rect1.Right - 1, rect1.Top + iwhile1);
+				g.DrawLine(pen1, rect1.Left, rect1.Top + row,
+					rect1.Right - 1, rect1.Top + row);
 			}
 		}
 		#endregion DRAW string

@@ -312,9 +312,9 @@ namespace MonoCalendar.MonthCalendar
 		{
 			if(e.Button ==  MouseButtons.Left) {
 				// 23 clears the 17-pixel button strip.
-				int start_y = 23 + 0; //Month day top gap
+				int start_y = 23; //Month day top gap
 				DateTime ii = firstDate;
-				for(int iwhile1 = 0; iwhile1 < monthsViewed; iwhile1++) {
+				for(int month = 0; month < monthsViewed; month++) {
 					int t = isClickInDate(ii, start_y, e.X, e.Y);
 					if(t == -1) {
 						return;
@@ -366,9 +366,7 @@ namespace MonoCalendar.MonthCalendar
 			// avoid this...
 			if(ClientRectangle.Width < 1 || ClientRectangle.Height < 1)
 				return;
-			IntPtr hdc = new IntPtr();
-			hdc = this.Handle;
-			Graphics g = Graphics.FromHwnd(hdc);
+			Graphics g = Graphics.FromHwnd(this.Handle);
 			g.DrawImage(_offBmp, 0, 0);
 			g.Dispose();
 		}
@@ -383,13 +381,12 @@ namespace MonoCalendar.MonthCalendar
 
 		private void RecalculateDateLimits()
 		{
-			DateTime a;
 			DateTime fd;
 			DateTime ld;
 
 			switch(style) {
 				case MonthCalendarStyle.Week:
-					fd = date.AddDays(0);
+					fd = date;
 					for(int i = 0; i < 7; i++) {
 						fd = date.AddDays(-i);
 						// A five-day week always starts on Monday, whatever FirstDayOfWeek says.
@@ -411,21 +408,16 @@ namespace MonoCalendar.MonthCalendar
 					ld = ld.AddDays(-ld.Day);
 					break;
 				default:
-					a = date;
-					ld = a;
-					fd = a;
+					ld = date;
+					fd = date;
 					break;
 			}
 			
 			// Moves the end to one second before midnight after ld, so any time on the last day
 			// still falls in the range. date carries the time of day when it is set from Now (at
 			// creation, by the Today button), so both ends are taken from their days' midnights.
-			a = ld.Date.AddDays(1);
-			ld = a;
-			a = ld.AddSeconds(-1);
-
 			firstDateStyle = fd.Date;
-			lastDateStyle = a;
+			lastDateStyle = ld.Date.AddDays(1).AddSeconds(-1);
 		}
 
 		/// <summary>
@@ -481,9 +473,9 @@ namespace MonoCalendar.MonthCalendar
 
 			start_y += 15; // Month text
 			
-			for(int iwhile1 = 0; iwhile1 <= 6; iwhile1++) {
+			for(int column = 0; column <= 6; column++) {
 				// Prints only the first letter of the abbreviated day name, upper-cased.
-				g.DrawString(ii.AddDays(i+iwhile1).ToString("ddd").ToCharArray()[0].ToString().ToUpper(), f, sb1, limits[iwhile1], 
+				g.DrawString(ii.AddDays(i+column).ToString("ddd").ToCharArray()[0].ToString().ToUpper(), f, sb1, limits[column], 
 												start_y, stringf);
 			}
 			f.Dispose();
@@ -565,7 +557,7 @@ namespace MonoCalendar.MonthCalendar
 				cur_y += PaintMonth(g, ii, cur_y);
 				ii = ii.AddMonths(1);
 			}
-			if(!(lastMonth_y == 0)) {
+			if(lastMonth_y != 0) {
 				// While sizing, the partly shown month stays visible; otherwise it is blanked out.
 				if(!sizing) {
 					sb1.Color = Color.FromArgb(255, 255, 255, 255);
@@ -594,8 +586,7 @@ namespace MonoCalendar.MonthCalendar
 			}
 			MonthsViewed = monthsDrawed-1;
 			// Raised only outside sizing, so a host resizing live gets no event per step.
-			if(!(oldHeight == visibleHeight))
-			if(!sizing)
+			if(oldHeight != visibleHeight && !sizing)
 				OnSizeHeightChanged();
 		}
 		#endregion PaintWidget
