@@ -113,9 +113,9 @@ namespace MonoCalendar
 			InitializeComponent();
 			
 			//events from listview
-			listView2.OnCheckedChanged += new ItemHandler(ListView1CheckedChanged);
-			listView2.OnSelectedChanged += new EventHandler(ListView1SelectedChanged);
-			listView2.OnAfterLabelEdit += new ItemHandler(ListView1AfterLabelEdit);
+			listView2.OnCheckedChanged += new ItemHandler(ListView2CheckedChanged);
+			listView2.OnSelectedChanged += new EventHandler(ListView2SelectedChanged);
+			listView2.OnAfterLabelEdit += new ItemHandler(ListView2AfterLabelEdit);
 
 			//Imagelist
 			System.Windows.Forms.ImageList imageList1 = new ImageList();
@@ -1006,7 +1006,7 @@ namespace MonoCalendar
 			
 			// The upper panel may grow only until 159 pixels remain below it for the month picker.
 			controlSplitter1.MaxPos = this.ClientRectangle.Height -
-				(this.toolBar1.Bottom + (159 + 0));
+				(this.toolBar1.Bottom + 159);
 
 			// The left column width is 137 plus the month panel's horizontal border plus 2, so the
 			// picker's client area stays 137 pixels wide.
@@ -1242,7 +1242,7 @@ namespace MonoCalendar
 		/// Selecting a calendar makes it the only selected one and forces it visible and checked,
 		/// which keeps the rule that the selection is never hidden.
 		/// </summary>
-		private void ListView1SelectedChanged(object sender, EventArgs ea)
+		private void ListView2SelectedChanged(object sender, EventArgs ea)
 		{
 			MonoCalendar.ListView.ListViewItem item = listView2.Selected;
 			
@@ -1260,7 +1260,7 @@ namespace MonoCalendar
 			}
 		}
 
-		private void ListView1CheckedChanged(MonoCalendar.ListView.ListViewItem item)
+		private void ListView2CheckedChanged(MonoCalendar.ListView.ListViewItem item)
 		{
 			if (item != null)
 			{
@@ -1345,7 +1345,7 @@ namespace MonoCalendar
 			CloseMonoCalendar();
 		}
 
-		private void ListView1AfterLabelEdit(MonoCalendar.ListView.ListViewItem item)
+		private void ListView2AfterLabelEdit(MonoCalendar.ListView.ListViewItem item)
 		{
 			if (item != null)
 			{
@@ -1418,7 +1418,7 @@ namespace MonoCalendar
 		{
 			// CheckUpdate 0 disables checks, 1 is daily, 3 monthly, and 2 or any other positive
 			// value weekly.
-			int typeCheck = (int)Config.Get("CheckUpdate", (int)2);
+			int typeCheck = (int)Config.Get("CheckUpdate", 2);
 			
 			if (typeCheck > 0)
 			{

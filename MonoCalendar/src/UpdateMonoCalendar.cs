@@ -18,8 +18,8 @@ namespace MonoCalendar {
         public string checkedVersion = "";
         public string currentVersion = "";
 
-        public UpdateMonoCalendar (string wc) {
-            windowsCulture = wc;
+        public UpdateMonoCalendar (string windowsCulture) {
+            this.windowsCulture = windowsCulture;
 			InitializeComponent();
             label1.Left = 10;
             label1.Top = 10;
@@ -107,11 +107,11 @@ namespace MonoCalendar {
                 // comparison.
                 currentVersion = String.Format ("{0}.{1}.{2}", v.Major, v.Minor, v.Build);
                 string url = String.Format ("http://www.app-updates.example/version.php?version={0}&lang={1}", currentVersion, windowsCulture);
-                System.IO.Stream sr = wc.OpenRead (url);
-                System.IO.StreamReader sr2 = new System.IO.StreamReader (sr);
-                checkedVersion = sr2.ReadToEnd ().Trim ();
-                sr.Close ();
-                sr2.Close ();
+                System.IO.Stream stream = wc.OpenRead (url);
+                System.IO.StreamReader reader = new System.IO.StreamReader (stream);
+                checkedVersion = reader.ReadToEnd ().Trim ();
+                stream.Close ();
+                reader.Close ();
                 // Only a higher version number counts as newer; an empty or malformed reply fails
                 // like an unreachable server.
                 if (new Version (checkedVersion) > new Version (currentVersion)) {
