@@ -96,8 +96,8 @@ namespace MonoCalendar {
 		}
 		
 		/// <summary>
-		/// Any failure in the request or the read is caught and reported as no new version, with
-		/// checkedVersion left null.
+		/// Any failure in the request or the read is caught and reported as no new version, and
+		/// sets checkedVersion to null.
 		/// </summary>
 		bool TestNewVersion () {
             WebClient wc = new WebClient ();
